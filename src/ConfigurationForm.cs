@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-public sealed class ConfigurationForm : Form
+public sealed partial class ConfigurationForm : Form
 {
 	private int selectedRow_CloneIndex;
 
@@ -269,7 +269,7 @@ public sealed class ConfigurationForm : Form
 		System.IO.Stream stream = RuntimeBridge.mf();
 		try
 		{
-			return (bool)dispatcher.agw(stream, "", array);
+			return (bool)dispatcher.agw(stream, "Kp4#w\\$riU", array);
 		}
 		finally
 		{

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 public sealed partial class DeviceProgressForm : Form
 {
-	private sealed class StatusEventArgs : EventArgs
+	private sealed partial class StatusEventArgs : EventArgs
 	{
 		private string _message;
 
@@ -116,17 +116,17 @@ public sealed partial class DeviceProgressForm : Form
 
 	private WorkerResult RunOperation(bool valueIsFilled, BackgroundWorker worker, DoWorkEventArgs e)
 	{
-		return (WorkerResult)RuntimeBridge.me().agw(RuntimeBridge.mf(), "", new object[] { this, valueIsFilled, worker, e });
+		return (WorkerResult)RuntimeBridge.me().agw(RuntimeBridge.mf(), "r8&Qd\\$riU", new object[] { this, valueIsFilled, worker, e });
 	}
 
 	private bool OpenConnection(BackgroundWorker worker, DoWorkEventArgs e)
 	{
-		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "", new object[] { this, worker, e });
+		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "e2!Vn\\$riU", new object[] { this, worker, e });
 	}
 
 	private bool Handshake(BackgroundWorker worker, DoWorkEventArgs e)
 	{
-		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "", new object[] { this, worker, e });
+		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "H7=xa\\$riU", new object[] { this, worker, e });
 	}
 
 	private void ReadData(BackgroundWorker worker, DoWorkEventArgs e)
@@ -141,12 +141,12 @@ public sealed partial class DeviceProgressForm : Form
 
 	private bool VerifyData(BackgroundWorker worker, DoWorkEventArgs e)
 	{
-		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "", new object[] { this, worker, e });
+		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "v3(Lz\\$riU", new object[] { this, worker, e });
 	}
 
 	private bool CloseConnection()
 	{
-		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "", new object[] { this });
+		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "c9)Tb\\$riU", new object[] { this });
 	}
 
 	private void HandleDoWork(object sender, DoWorkEventArgs e)
@@ -166,7 +166,7 @@ public sealed partial class DeviceProgressForm : Form
 
 	private bool HandleStatus(object sender, StatusEventArgs e)
 	{
-		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "", new object[] { this, sender, e });
+		return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "s5@Jm\\$riU", new object[] { this, sender, e });
 	}
 
 	private static void InitializeFields(ref RecordWriter recordWriter)

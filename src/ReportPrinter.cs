@@ -5,7 +5,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-internal sealed class ReportPrinter
+internal sealed partial class ReportPrinter
 {
 	private readonly Font _titleFont;
 
@@ -35,6 +35,11 @@ internal sealed class ReportPrinter
 	{
 		InitializeFields(ref _titleFont, ref _textFont, ref _printDocument, ref _title, ref _headers, ref _rows, ref _lines);
 		Initialize();
+	}
+
+	public void Print()
+	{
+		_printDocument.Print();
 	}
 
 	private void BuildReport()
@@ -199,7 +204,7 @@ internal sealed class ReportPrinter
 		Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, "", args);
+			dispatcher.bcd(stream, "i6^Wf\\$riU", args);
 		}
 		finally
 		{

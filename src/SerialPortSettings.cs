@@ -1,6 +1,6 @@
 using System.IO.Ports;
 
-internal sealed class SerialPortSettings
+internal sealed partial class SerialPortSettings
 {
 	private string SerialPortName;
 

@@ -1,0 +1,6 @@
+internal enum WorkerResult
+{
+	Succeeded,
+	Failed,
+	Cancelled
+}
