@@ -114,6 +114,7 @@ public sealed partial class ConfigurationForm
 		Name = "ConfigurationForm";
 		Text = "Clone settings";
 		ClientSize = new Size(1000, 300);
+		// Made here, as Mono would make it on the first list edit and blank the cell being edited.
 		BindingContext = new BindingContext();
 		Controls.Add(tableLayoutPanel1);
 		FormClosed += Main_form_FormClosed;
