@@ -10,10 +10,10 @@ public sealed partial class DeviceProgressForm
 	private sealed partial class StatusEventArgs
 	{
 		[Body("[KX.L\\$riU")]
-		private void InitializeBody(string byteArray, StatusCode programResult)
+		private void InitializeBody(string message, StatusCode code)
 		{
-			_message = byteArray;
-			_code = programResult;
+			_message = message;
+			_code = code;
 		}
 
 		public string GetMessage()

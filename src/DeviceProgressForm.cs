@@ -12,14 +12,14 @@ public sealed partial class DeviceProgressForm : Form
 
 		private StatusCode _code;
 
-		public StatusEventArgs(string byteArray, StatusCode programResult)
+		public StatusEventArgs(string message, StatusCode code)
 		{
-			Initialize(byteArray, programResult);
+			Initialize(message, code);
 		}
 
-		private void Initialize(string byteArray, StatusCode programResult)
+		private void Initialize(string message, StatusCode code)
 		{
-			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "[KX.L\\$riU", new object[] { this, byteArray, programResult });
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "[KX.L\\$riU", new object[] { this, message, code });
 		}
 	}
 

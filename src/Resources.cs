@@ -5,7 +5,7 @@ using System.Resources;
 
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
 [DebuggerNonUserCode]
-internal sealed class Resources2
+internal sealed class Resources
 {
 	private static ResourceManager _resourceManager;
 
@@ -15,7 +15,7 @@ internal sealed class Resources2
 	{
 		if (object.ReferenceEquals(_resourceManager, null))
 		{
-			_resourceManager = new ResourceManager(ResourceKeys.acp(-384504371), typeof(Resources2).Assembly);
+			_resourceManager = new ResourceManager(ResourceKeys.acp(-384504371), typeof(Resources).Assembly);
 		}
 		return _resourceManager;
 	}
