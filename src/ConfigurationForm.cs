@@ -265,11 +265,9 @@ public sealed partial class ConfigurationForm : Form
 			msg,
 			keyData
 		};
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		System.IO.Stream stream = RuntimeBridge.mf();
 		try
 		{
-			return (bool)dispatcher.agw(stream, "Kp4#w\\$riU", array);
+			return (bool)RuntimeBridge.me().agw(RuntimeBridge.mf(), "Kp4#w\\$riU", array);
 		}
 		finally
 		{
@@ -374,11 +372,9 @@ public sealed partial class ConfigurationForm : Form
 			first,
 			second
 		};
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		System.IO.Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, "EI5.'\\$riU", args);
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "EI5.'\\$riU", args);
 		}
 		finally
 		{

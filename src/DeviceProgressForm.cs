@@ -1,7 +1,6 @@
 using JALBETIX.IO.Ports.Protocol_v1;
 using System;
 using System.ComponentModel;
-using System.IO;
 using System.Windows.Forms;
 
 public sealed partial class DeviceProgressForm : Form
@@ -172,11 +171,9 @@ public sealed partial class DeviceProgressForm : Form
 	private static void InitializeFields(ref RecordWriter recordWriter)
 	{
 		object[] args = new object[] { recordWriter };
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, "MXS$`\\$riU", args);
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "MXS$`\\$riU", args);
 		}
 		finally
 		{

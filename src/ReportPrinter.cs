@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
-using System.IO;
-using System.Runtime.CompilerServices;
 
 internal sealed partial class ReportPrinter
 {
@@ -70,11 +68,9 @@ internal sealed partial class ReportPrinter
 	private void AdjustRectangle(ref Rectangle rectangle, int subtrahend, int minuend, int width, int height)
 	{
 		object[] args = new object[] { this, rectangle, subtrahend, minuend, width, height };
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, "T,tGM\\$riU", args);
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "T,tGM\\$riU", args);
 		}
 		finally
 		{
@@ -85,11 +81,9 @@ internal sealed partial class ReportPrinter
 	private void MeasureText(ref RectangleF rectangle, string text, Font font, int x, int y, int minimumHeight, int maximumHeight, PrintPageEventArgs e)
 	{
 		object[] args = new object[] { this, rectangle, text, font, x, y, minimumHeight, maximumHeight, e };
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, "<O0*C\\$riU", args);
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "<O0*C\\$riU", args);
 		}
 		finally
 		{
@@ -115,11 +109,9 @@ internal sealed partial class ReportPrinter
 	private void DrawTitle(ref int textY, PrintPageEventArgs e)
 	{
 		object[] args = new object[] { this, textY, e };
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, "5H;3%\\$riU", args);
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "5H;3%\\$riU", args);
 		}
 		finally
 		{
@@ -185,11 +177,9 @@ internal sealed partial class ReportPrinter
 	private void DrawSection(string key, ref int textY, int lineHeight, PrintPageEventArgs e)
 	{
 		object[] args = new object[] { this, textY, lineHeight, e };
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, key, args);
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), key, args);
 		}
 		finally
 		{
@@ -200,11 +190,9 @@ internal sealed partial class ReportPrinter
 	private static void InitializeFields(ref Font titleFont, ref Font textFont, ref PrintDocument printDocument, ref string title, ref ArrayList headers, ref ArrayList rows, ref List<string> lines)
 	{
 		object[] args = new object[] { titleFont, textFont, printDocument, title, headers, rows, lines };
-		CallDispatcher dispatcher = RuntimeBridge.me();
-		Stream stream = RuntimeBridge.mf();
 		try
 		{
-			dispatcher.bcd(stream, "i6^Wf\\$riU", args);
+			RuntimeBridge.me().bcd(RuntimeBridge.mf(), "i6^Wf\\$riU", args);
 		}
 		finally
 		{
