@@ -125,7 +125,7 @@ public sealed partial class ConfigurationForm
 	[Body(";n06E\\$riU")]
 	private void InitializeGridBody()
 	{
-		string[] lists = new string[] { StopBitsA, arrDA, StartBitsA, wordLengthA, BaudRateA, parityA, systemA };
+		string[] lists = new string[] { stopBitsChoices, arrDChoices, startBitsChoices, wordLengthChoices, baudRateChoices, parityChoices, systemChoices };
 		for (int i = 0; i < lists.Length; i++)
 		{
 			((DataGridViewComboBoxColumn)dataGridView.Columns[i + 3]).Items.AddRange(lists[i].Split(','));
@@ -230,7 +230,7 @@ public sealed partial class ConfigurationForm
 	private void ShowClone(int clone)
 	{
 		CurrentCloneIndex = clone;
-		selectedRow_CloneIndex = clone - 1;
+		selectedRowIndex = clone - 1;
 		selectedButton = "btnClone" + clone;
 		for (int n = 1; n <= 5; n++)
 		{
@@ -238,7 +238,7 @@ public sealed partial class ConfigurationForm
 			button.BackColor = button.Name == selectedButton ? SystemColors.Highlight : SystemColors.Control;
 		}
 		dataGridView.ClearSelection();
-		dataGridView.Rows[selectedRow_CloneIndex].Selected = true;
+		dataGridView.Rows[selectedRowIndex].Selected = true;
 	}
 
 	[Body("6%ZMR\\$riU")]

@@ -4,25 +4,25 @@ using System.Windows.Forms;
 
 public sealed partial class ConfigurationForm : Form
 {
-	private int selectedRow_CloneIndex;
+	private int selectedRowIndex;
 
 	private int CurrentCloneIndex;
 
 	private string selectedButton;
 
-	private string StopBitsA;
+	private string stopBitsChoices;
 
-	private string arrDA;
+	private string arrDChoices;
 
-	private string StartBitsA;
+	private string startBitsChoices;
 
-	private string wordLengthA;
+	private string wordLengthChoices;
 
-	private string BaudRateA;
+	private string baudRateChoices;
 
-	private string parityA;
+	private string parityChoices;
 
-	private string systemA;
+	private string systemChoices;
 
 	private string valueA;
 
@@ -82,7 +82,7 @@ public sealed partial class ConfigurationForm : Form
 
 	public ConfigurationForm()
 	{
-		InitializeSettings(ref StopBitsA, ref arrDA, ref StartBitsA, ref wordLengthA, ref BaudRateA, ref parityA, ref systemA, ref valueA, ref valueB);
+		InitializeSettings(ref stopBitsChoices, ref arrDChoices, ref startBitsChoices, ref wordLengthChoices, ref baudRateChoices, ref parityChoices, ref systemChoices, ref valueA, ref valueB);
 		InitializeComponent();
 	}
 
