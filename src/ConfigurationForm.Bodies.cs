@@ -117,7 +117,7 @@ public sealed partial class ConfigurationForm
 		// Made here, as Mono would make it on the first list edit and blank the cell being edited.
 		BindingContext = new BindingContext();
 		Controls.Add(tableLayoutPanel1);
-		FormClosed += Main_form_FormClosed;
+		FormClosed += ConfigurationForm_FormClosed;
 		InitializeGrid();
 		ReadSettings();
 	}
@@ -340,7 +340,7 @@ public sealed partial class ConfigurationForm
 	}
 
 	[Body("Y(F'j\\$riU")]
-	private void Main_form_FormClosedBody(object sender, FormClosedEventArgs e)
+	private void ConfigurationForm_FormClosedBody(object sender, FormClosedEventArgs e)
 	{
 		WriteSettings();
 	}

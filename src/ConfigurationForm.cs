@@ -224,7 +224,7 @@ public sealed partial class ConfigurationForm : Form
 		RuntimeBridge.me().bcd(RuntimeBridge.mf(), "0nm$E\\$riU", array);
 	}
 
-	private void Main_form_FormClosed(object sender, FormClosedEventArgs e)
+	private void ConfigurationForm_FormClosed(object sender, FormClosedEventArgs e)
 	{
 		object[] array = new object[3]
 		{
