@@ -142,7 +142,7 @@ public sealed partial class ConfigurationForm
 	[Body("n)h$e\\$riU")]
 	private void EnableButtonsBody(int numClones)
 	{
-		for (int n = 1; n <= 5; n++)
+		for (int n = 1; n <= numericUpDownQty.Maximum; n++)
 		{
 			tableLayoutPanel2.Controls["btnClone" + n].Enabled = n <= numClones;
 		}
@@ -232,7 +232,7 @@ public sealed partial class ConfigurationForm
 		CurrentCloneIndex = clone;
 		selectedRowIndex = clone - 1;
 		selectedButton = "btnClone" + clone;
-		for (int n = 1; n <= 5; n++)
+		for (int n = 1; n <= numericUpDownQty.Maximum; n++)
 		{
 			Control button = tableLayoutPanel2.Controls["btnClone" + n];
 			button.BackColor = button.Name == selectedButton ? SystemColors.Highlight : SystemColors.Control;
